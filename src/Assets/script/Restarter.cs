@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public class Restarter : MonoBehaviour
+{
+    public GameObject[] itemsToSpawn;
+    public int minItems; // Minimum number of items to spawn
+    public int maxItems = 100;
+    public float xSpawnMax = 5;
+    public float ySpawnMax = 5;
+
+    void Start()
+    {
+        RestartState();
+    }
+
+    public void RestartState()
+    {
+        int dull1 = Random.Range(minItems, maxItems);
+        for (int i = 0; i < dull1; i++)
+        {
+            GameObject dull2 = itemsToSpawn[Random.Range(0, itemsToSpawn.Length)];
+            Vector3 dull3 = new Vector3(Random.Range(0, xSpawnMax), Random.Range(0, ySpawnMax));
+            Instantiate(dull2, dull3, Quaternion.identity);
+        }
+    }
+
+}
