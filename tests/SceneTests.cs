@@ -88,15 +88,17 @@ public class SceneTests
     public void Items_are_counted_as_they_appear_meet_part_and_disappear_in_both_agents()
     {
         GameObject target = UnityEngine.Object.Instantiate(prefabs[1], new Vector3(1.5f, 1), Quaternion.identity);
-        Assert.Equal(new float[] { 0, 1, 1 }, Counts(0));
+        UnityEngine.Object.Instantiate(prefabs[1], new Vector3(0.5f, 1), Quaternion.identity);
+        Assert.Equal(new float[] { 0, 1, 2 }, Counts(0));
+        Run(1);
+        Assert.Equal(new float[] { 3, 1, 2 }, Counts(0));
+        Assert.Equal(new float[] { 3, 1, 2 }, Counts(1));
+
+        // the caret still touches the other target
+        UnityEngine.Object.Destroy(target);
         Run(1);
         Assert.Equal(new float[] { 2, 1, 1 }, Counts(0));
         Assert.Equal(new float[] { 2, 1, 1 }, Counts(1));
-
-        UnityEngine.Object.Destroy(target);
-        Run(1);
-        Assert.Equal(new float[] { 0, 1, 0 }, Counts(0));
-        Assert.Equal(new float[] { 0, 1, 0 }, Counts(1));
     }
 
     [Fact]

@@ -3,6 +3,7 @@ using UnityEngine;
 public class Items : MonoBehaviour
 {
     public bool intrigger = false;
+    public int contacts = 0;
 
     public void Awake()
     {
@@ -36,6 +37,7 @@ public class Items : MonoBehaviour
     public void OnTriggerEnter2D(Collider2D other)
     {
         Items other_object = other.gameObject.GetComponent<Items>();
+        other_object.contacts++;
         if (!other_object.intrigger)
         {
             LearnerInstantiator.amount_collisioned_object++;
@@ -47,7 +49,8 @@ public class Items : MonoBehaviour
     public void OnTriggerExit2D(Collider2D other)
     {
         Items other_object = other.gameObject.GetComponent<Items>();
-        if (other_object.intrigger)
+        other_object.contacts--;
+        if (other_object.intrigger && other_object.contacts == 0)
         {
             LearnerInstantiator.amount_collisioned_object--;
             LearnerModifyer.amount_collisioned_object--;
