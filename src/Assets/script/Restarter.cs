@@ -15,12 +15,12 @@ public class Restarter : MonoBehaviour
 
     public void RestartState()
     {
-        int dull1 = Random.Range(minItems, maxItems);
-        for (int i = 0; i < dull1; i++)
+        int itemCount = Random.Range(minItems, maxItems);
+        for (int i = 0; i < itemCount; i++)
         {
-            GameObject dull2 = itemsToSpawn[Random.Range(0, itemsToSpawn.Length)];
-            Vector3 dull3 = new Vector3(Random.Range(0, xSpawnMax), Random.Range(0, ySpawnMax));
-            Instantiate(dull2, dull3, Quaternion.identity);
+            GameObject itemToSpawn = itemsToSpawn[Random.Range(0, itemsToSpawn.Length)];
+            Vector3 spawnPosition = new Vector3(Random.Range(0, xSpawnMax), Random.Range(0, ySpawnMax));
+            Instantiate(itemToSpawn, spawnPosition, Quaternion.identity);
         }
     }
 
