@@ -167,54 +167,54 @@ public class LearnerModifyer : Agent
 
     public Vector2[] nearset_gameobject_position_setter(GameObject[] obs, int amount)
     {
-        Vector2[] dull1 = new Vector2[amount];
+        Vector2[] positions = new Vector2[amount];
         for (int i = 0; i < amount; i++)
         {
-            dull1[i].x = 0;
-            dull1[i].y = 0;
+            positions[i].x = 0;
+            positions[i].y = 0;
         }
         if (obs != null)
         {
             for(int i=0; i<obs.Length; i++)
             {
-                dull1[i].x = obs[i].transform.position.x;
-                dull1[i].y = obs[i].transform.position.y;
+                positions[i].x = obs[i].transform.position.x;
+                positions[i].y = obs[i].transform.position.y;
             }
-            return dull1;
+            return positions;
 
         }
         
-        return dull1;
+        return positions;
 
 
     }
 
     public Vector2[] nearset_gameobject_width_height_setter(GameObject[] obs, int amount)
     {
-        Vector2[] dull1 = new Vector2[amount];
-        Collider2D[] dull2 = new Collider2D[amount];
+        Vector2[] width_height = new Vector2[amount];
+        Collider2D[] colliders = new Collider2D[amount];
 
         for(int i=0; i<amount; i++)
         {
-            dull1[i].x = 0;
-            dull1[i].y = 0;
+            width_height[i].x = 0;
+            width_height[i].y = 0;
         }
         if (obs != null)
         {
 
             for (int i = 0; i < obs.Length; i++)
             {
-                dull2[i] = obs[i].GetComponent<Collider2D>();  
+                colliders[i] = obs[i].GetComponent<Collider2D>();  
 
-                dull1[i].x = dull2[i].bounds.size.x;
-                dull1[i].y = dull2[i].bounds.size.y;
+                width_height[i].x = colliders[i].bounds.size.x;
+                width_height[i].y = colliders[i].bounds.size.y;
             
             }
-            return dull1;
+            return width_height;
 
         }
 
-        return dull1;
+        return width_height;
 
 
     }
@@ -225,26 +225,26 @@ public class LearnerModifyer : Agent
         Collider2D[] hitColliders = Physics2D.OverlapCircleAll(new Vector2(this.transform.position.x, this.transform.position.y), detectionRadius);
         System.Array.Sort(hitColliders, (a, b) => Vector2.Distance(transform.position, a.transform.position).CompareTo(Vector2.Distance(transform.position, b.transform.position)));
 
-        int dull1 = Mathf.Min(amount, hitColliders.Length);
-        GameObject[] dull2 = new GameObject[dull1];
+        int found_amount = Mathf.Min(amount, hitColliders.Length);
+        GameObject[] found_gameobjects = new GameObject[found_amount];
 
         // Copy objects into array
-        for (int i = 0; i < dull1; i++)
+        for (int i = 0; i < found_amount; i++)
         {
-            dull2[i] = hitColliders[i].gameObject;
+            found_gameobjects[i] = hitColliders[i].gameObject;
         }
 
-        return dull2;
+        return found_gameobjects;
 
     }
 
     public int[] type_of_nearest_gameobjec_setter(GameObject[] obs, int amount)
     {
-        int[] dull1 = new int[amount];
+        int[] types = new int[amount];
 
         for (int i = 0; i < amount; i++)
         {
-            dull1[i] = 0;
+            types[i] = 0;
         }
         if (obs != null)
         {
@@ -256,28 +256,28 @@ public class LearnerModifyer : Agent
                     {
                         case "caret":
                             {
-                                dull1[i] = 1;
+                                types[i] = 1;
                                 break;
                             }
                         case "target":
                             {
-                                dull1[i] = 2;
+                                types[i] = 2;
                                 break;
                             }
                     }
                 }
                 else
                 {
-                    dull1[i] = 0;
+                    types[i] = 0;
                 }
 
 
             }
 
-            return dull1;
+            return types;
         }
 
-        return dull1;
+        return types;
     }
 
     public float calculate_reward(float[] s, float[] s_prime, float[] g)
@@ -290,20 +290,20 @@ public class LearnerModifyer : Agent
             dist_s[i] =  g[i] - s[i];
             dist_s_hyphen[i] = g[i] - s_prime[i];
         }
-        float dull1;
-        dull1 = 0;
+        float sum_of_squares;
+        sum_of_squares = 0;
         foreach (float dist_s_i in dist_s)
         {
-            dull1 += dist_s_i * dist_s_i;
+            sum_of_squares += dist_s_i * dist_s_i;
         }
-        float norm_1 = Mathf.Sqrt(dull1);
+        float norm_1 = Mathf.Sqrt(sum_of_squares);
 
-        dull1 = 0;
+        sum_of_squares = 0;
         foreach (float dist_s_hyphen_i in dist_s_hyphen)
         {
-            dull1 += dist_s_hyphen_i * dist_s_hyphen_i;
+            sum_of_squares += dist_s_hyphen_i * dist_s_hyphen_i;
         }
-        float norm_2 = Mathf.Sqrt(dull1);
+        float norm_2 = Mathf.Sqrt(sum_of_squares);
 
         AddReward(norm_1-norm_2);
 
@@ -312,15 +312,15 @@ public class LearnerModifyer : Agent
 
     public void end_episode()
     {
-        int dull1 = 0;
+        int matches = 0;
         for (int i = 0; i < goal.Length; i++)
         {
             if (goal[i] == s_prime[i])
             {
-                dull1++;
+                matches++;
             }
         }
-        if (dull1 == goal.Length)
+        if (matches == goal.Length)
         {
             EndEpisode();
         }
@@ -334,13 +334,13 @@ public class LearnerModifyer : Agent
         {
             dist_s[i] = g[i] - s_prime[i];
         }
-        float dull1;
-        dull1 = 0;
+        float sum_of_squares;
+        sum_of_squares = 0;
         foreach (float dist_s_i in dist_s)
         {
-            dull1 += dist_s_i * dist_s_i;
+            sum_of_squares += dist_s_i * dist_s_i;
         }
-        float norm_1 = Mathf.Sqrt(dull1);
+        float norm_1 = Mathf.Sqrt(sum_of_squares);
 
 
         if (norm_1 < 0.01f)
